@@ -25,8 +25,7 @@ public class Dialogue : MonoBehaviour
     }
 
     /// <summary>
-    /// Every overload lands here; the timer argument is not used in this body, so callers that pass
-    /// one still leave the box open.
+    /// Every overload lands here; a nonzero timer hides the box after that many seconds.
     /// </summary>
     public void TriggerMessage(string message, bool state, float timer, GameObject person)
     {
@@ -38,7 +37,11 @@ public class Dialogue : MonoBehaviour
         StopAllCoroutines();
 
         MessageBox.GetComponent<Text>().text = message;
-        
+        if (timer != 0f)
+        {
+            StartCoroutine(DisableMessage(message, timer, null));
+        }
+
         if(person != null)
         {
             pointer.SetActive(1 == 1 && state);

@@ -46,10 +46,8 @@ public class Lever : DynamicObject
         }
         if (!ready)
         {
-            // Per-frame decrement is deltaTime / 0.5, clamped to 1, so waitTime (set to 0.5)
-            // counts down at 2 per second; e.g. at 60 fps about 0.033 per frame, about 0.25 s
-            // until ready.
-            waitTime -= Mathf.Clamp01(Time.deltaTime / waitingTime);
+            // Counts down in seconds, at most one per frame, so it is ready waitingTime after use.
+            waitTime -= Mathf.Clamp01(Time.deltaTime);
             if (waitTime <= 0)
             {
                 ready = true;

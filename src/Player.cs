@@ -482,7 +482,11 @@ public class Player : MonoBehaviour {
     }
 
     void OnTriggerEnter2D(Collider2D other) {
-        
+        // A human carrying the backpack picks up an item by walking over it.
+        if (!isGhost && hasBackpack && other.tag == "Item") {
+            PickupItem(other.gameObject);
+            other.gameObject.SetActive(false);
+        }
     }
 
     void OnTriggerStay2D(Collider2D other) {

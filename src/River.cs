@@ -7,12 +7,12 @@ public class River : MonoBehaviour {
     void Start()
     {
 		soundvol = Game.current.soundvol;
+		GetComponent<AudioSource> ().volume = soundvol;
     }
 
     void Update()
     {
-		// Volume is set only when the setting changes; the value stored in Start is not applied,
-		// so the AudioSource keeps its own volume until then.
+		// Volume follows the setting when it changes.
 		if (soundvol != Game.current.soundvol){
 			soundvol = Game.current.soundvol;
 			GetComponent<AudioSource> ().volume = soundvol;

@@ -30,9 +30,8 @@ public class TutorialDrinkWater : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D other)
     {
-        // There is no active guard, so entering again restarts the step chain from the current
-        // state.
-        if (other.tag == "Player")
+        // Starts once; entering again while active does nothing.
+        if (other.tag == "Player" && !active)
         {
             active = true;
             player.forceRunningRight = false;
