@@ -16,10 +16,11 @@ public class Box : MonoBehaviour
 
 	public float gravity = -650;
 
-	//Store Controller 2d reference and instantiate the passengers list
+	//Store Controller 2d reference, the starting position and instantiate the passengers list
 	void Start()
 	{
 		controller = GetComponent<Controller2D>();
+		prevPos = transform.position;
 
 		passengers = new List<GameObject>();
 	}

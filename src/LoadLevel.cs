@@ -52,11 +52,11 @@ public class LoadLevel : MonoBehaviour
             {
                 Game.current = new Game();
             }
+        }
 
-            if (GameObject.Find("LevelText"))
-            {
-                GameObject.Find("LevelText").GetComponent<Text>().text = "Current level:" + Game.current.level;
-            }
+        if (GameObject.Find("LevelText"))
+        {
+            GameObject.Find("LevelText").GetComponent<Text>().text = "Current level:" + Game.current.level;
         }
         // Build index 0 is treated as the main menu; any saved progress past level 1 relabels Play
         // as Continue.

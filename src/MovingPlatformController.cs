@@ -111,7 +111,9 @@ public class MovingPlatformController : RaycastController
     public void Reverse()
     {
         // Mirrors the segment index onto the reversed array: with 4 waypoints, segment 0 becomes
-        // 2; the percent is flipped so the position does not jump.
+        // 2; the percent is flipped so the position does not jump. A cyclic index left at Length
+        // after the last segment is wrapped first.
+        fromWaypointIndex %= globalWaypoints.Length;
         if (fromWaypointIndex != globalWaypoints.Length - 1)
         {
             fromWaypointIndex = (globalWaypoints.Length - 2) - fromWaypointIndex;

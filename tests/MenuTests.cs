@@ -45,6 +45,11 @@ public class MenuTests
         Assert.Equal(Color.yellow, hover.GetComponentInChildren<Text>().color);
         hover.ExitText();
         Assert.Equal(normal, hover.GetComponentInChildren<Text>().color);
+
+        // Back at the menu from a level later in the run.
+        SceneManager.LoadScene(2);
+        LoadLevel.instance.LoadMenu(0);
+        Assert.Equal("Current level:3", Label("LevelText"));
     }
 
     [Fact]

@@ -41,7 +41,7 @@ public class PlatformTests
     [Fact]
     public void PlatformsEaseWaitStopAndRunCyclicOrBackAndForth()
     {
-        MovingPlatformController linear = null, eased = null, cyclic = null, stopping = null;
+        MovingPlatformController linear = null, eased = null, cyclic = null, stopping = null, back = null;
         Scenes.Load(2, () =>
         {
             linear = Mover(100, false, false, Vector3.zero, right);
@@ -50,6 +50,9 @@ public class PlatformTests
             eased.easeAmount = 1;
             cyclic = Mover(200, true, false, Vector3.zero, right, corner);
             stopping = Mover(300, false, true, Vector3.zero, right);
+            back = Mover(400, true, false, Vector3.zero, right, corner);
+            back.speed = 80;
+            back.waitTime = 1;
         });
         Scenes.Seconds(0.25f);
         At(linear, 10, 100);
@@ -73,6 +76,12 @@ public class PlatformTests
         Scenes.Seconds(1);
         At(linear, 0, 100);
         At(cyclic, 40 - 40 / Mathf.Pow(2, 0.5f), 240 - 40 / Mathf.Pow(2, 0.5f));
+
+        // Reversed while it waits at its start, the one with a wait runs back along its closing edge.
+        Scenes.Seconds(1);
+        back.Reverse();
+        Scenes.Seconds(2.5f);
+        At(back, 40, 440);
     }
 
     [Fact]
@@ -81,24 +90,22 @@ public class PlatformTests
         Box box = null;
         Scenes.Load(2, () =>
         {
-            box = Program.Box("Box", 140, 8, 16, 16, "Box").gameObject.AddComponent<Box>();
+            box = Program.Box("Box", 40, 108, 16, 16, "Box").gameObject.AddComponent<Box>();
             box.GetComponent<Controller2D>().collisionMask = LayerMask.GetMask("BlockingLayer");
             box.passengerMask = LayerMask.GetMask("Player");
+            GameObject.Find("Player").transform.position = new Vector3(40, 124);
         });
-        Scenes.Enter();
-        box.transform.position = box.prevPos = new Vector3(140, 108);
-        Scenes.player.transform.position = new Vector3(140, 124);
         Scenes.Seconds(0.3f);
         Assert.Equal(box.transform.position.y + 16, Scenes.player.transform.position.y, 0.1);
-        Scenes.Seconds(1);
-        At(box, 140, 8);
-        At(Scenes.player, 140, 24);
+        Scenes.Seconds(0.5f);
+        At(box, 40, 8);
+        At(Scenes.player, 40, 24);
 
-        // Off its left side and back into it.
-        Scenes.Hold("Horizontal", -1, 0.3f);
-        Host.SetAxis("Horizontal", 1);
-        Scenes.Until(() => Scenes.player.isPushing, 1);
-        float x = box.transform.position.x + Scenes.player.boxPushingSpeed / 2;
+        // The level's entry walk takes the player off it; back into it.
+        Scenes.Enter();
+        Host.SetAxis("Horizontal", -1);
+        Scenes.Until(() => Scenes.player.isPushing, 2);
+        float x = box.transform.position.x - Scenes.player.boxPushingSpeed / 2;
         Scenes.Seconds(0.5f);
         Assert.Equal(x, box.transform.position.x, 1.0);
 
