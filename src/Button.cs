@@ -170,12 +170,12 @@ public class Button : DynamicObject {
 					// The line ends at the mean of the path's points.
 					avg.x = avgx / path.Length;
 					avg.y = avgy / path.Length;
-					Gizmos.DrawLine(transform.position, avg);
+					Gizmos.DrawLine(transform.position, item.transform.TransformPoint(avg));
 				}
 				
 			} else if (item.GetComponent<BoxCollider2D>()) {
 				BoxCollider2D collider = item.GetComponent<BoxCollider2D>();
-				Gizmos.DrawLine(transform.position, collider.offset);
+				Gizmos.DrawLine(transform.position, item.transform.TransformPoint(collider.offset));
 			}
 		}
 	}

@@ -102,13 +102,13 @@ public class Lever : DynamicObject
                     // A path with no vertices divides 0 by 0 here and gives NaN.
                     vectorAvg.x = bigX / path.Length;
                     vectorAvg.y = bigY / path.Length;
-                    Gizmos.DrawLine(transform.position, vectorAvg);
+                    Gizmos.DrawLine(transform.position, item.transform.TransformPoint(vectorAvg));
                 }
             }
             else if (item.GetComponent<BoxCollider2D>())
             {
                 BoxCollider2D boxCol = item.GetComponent<BoxCollider2D>();
-                Gizmos.DrawLine(transform.position, boxCol.offset);
+                Gizmos.DrawLine(transform.position, item.transform.TransformPoint(boxCol.offset));
             }
         }
     }

@@ -59,7 +59,7 @@ public class MovingPlatformController : RaycastController
         shroom.GetComponent<SpriteRenderer>().sortingOrder = 1;
         shroom.GetComponent<SpriteRenderer>().color = color;
         shroom.GetComponent<SpriteRenderer>().material = mat;
-         shroom.transform.SetParent(transform);
+         shroom.transform.SetParent(transform, false);
         // lado is randomly +1 or -1: first it picks the left or right edge, 8 units in from the
         // edge, then the horizontal flip.
         float lado = Mathf.Pow(-1, Random.Range(0, 2));

@@ -36,7 +36,7 @@ public class PlatformActivator : DynamicObject {
             go.GetComponent<SpriteRenderer>().sortingOrder = 1;
             go.GetComponent<SpriteRenderer>().color = color;
             go.GetComponent<SpriteRenderer>().material = mat;
-            go.transform.SetParent(transform);
+            go.transform.SetParent(transform, false);
 
             float dir = Mathf.Pow(-1, Random.Range(0, 2));
             Vector2[] path = pc.GetPath(i);

@@ -72,11 +72,11 @@ public class PressurePad : MonoBehaviour {
                 }
                 loc.x = midx / path.Length;
                 loc.y = midy / path.Length;
-                Gizmos.DrawLine(transform.position + Vector3.down * 7f, loc);
+                Gizmos.DrawLine(transform.position + Vector3.down * 7f, item.transform.TransformPoint(loc));
             }
         }
         else if (item.GetComponent<BoxCollider2D>()){
-            Gizmos.DrawLine(transform.position + Vector3.down * 7f, item.GetComponent<BoxCollider2D>().offset);
+            Gizmos.DrawLine(transform.position + Vector3.down * 7f, item.transform.TransformPoint(item.GetComponent<BoxCollider2D>().offset));
         }
     }
 

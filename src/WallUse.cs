@@ -63,7 +63,7 @@ public class WallUse : DynamicObject {
             moss.GetComponent<SpriteRenderer>().color = color;
             moss.GetComponent<SpriteRenderer>().material = mat;
 
-            moss.transform.SetParent(transform);
+            moss.transform.SetParent(transform, false);
             // Offsets the moss by the path's top-left corner (minX, maxY).
             moss.transform.Translate(new Vector3(minX, maxY, 0));
             myMoss.Add(moss);
@@ -132,7 +132,7 @@ public class WallUse : DynamicObject {
     }
 
     public override bool IsActivated() {
-        return opened;
+        return !opened;
     }
 
     void OnTriggerStay2D(Collider2D other) {

@@ -122,7 +122,8 @@ public class AmbientTests
             platform = Shape<PlatformActivator>(20, 60, 40, 4);
             wide = Shape<WallUse>(300, 100, 40, 10);
             tall = Shape<WallUse>(400, 100, 10, 60);
-            mover = PlatformTests.Mover(0, false, false);
+            platform.transform.position = wide.transform.position = new Vector3(0, 10);
+            mover = PlatformTests.Mover(20, false, false);
             mover.activated = false;
             mover.GetComponent<BoxCollider2D>().offset = new Vector2(60, 120);
             map = Program.Make("Map", 0, 0).AddComponent<MeshRenderer>();
@@ -131,11 +132,11 @@ public class AmbientTests
         Assert.Equal(new Color(1, 1, 1, 0.4f), map.material.color);
         Host.Step();
         Transform mushroom = Child(platform), moss = Child(wide);
-        Assert.Contains(mushroom.position, new[] { new Vector3(28, 56), new Vector3(52, 56) });
+        Assert.Contains(mushroom.position, new[] { new Vector3(28, 66), new Vector3(52, 66) });
         Assert.Same(sprites.mossHorizonal, moss.GetComponent<SpriteRenderer>().sprite);
-        Assert.Equal(new Vector3(300, 100), moss.position);
+        Assert.Equal(new Vector3(300, 110), moss.position);
         Assert.Same(sprites.mossVertical, Child(tall).GetComponent<SpriteRenderer>().sprite);
-        Assert.Contains(Child(mover).position, new[] { new Vector3(52, 120.5f), new Vector3(68, 120.5f) });
+        Assert.Contains(Child(mover).position, new[] { new Vector3(52, 140.5f), new Vector3(68, 140.5f) });
         Assert.Equal(0.2f, Alpha(mushroom));
 
         platform.Use();

@@ -276,7 +276,7 @@ public class SwitchTests
         Scenes.Hold("Horizontal", 1, 0.14f);
         Scenes.Press("Backpack");
         Scenes.Hold("Horizontal", 1, 0.2f);
-        Assert.True(!Solid(wall) && At(player).x > 150);
+        Assert.True(!Solid(wall) && !wall.IsActivated() && At(player).x > 150);
         Assert.Equal(140.4, Bag.x, 3);
         wall.Use();
         Scenes.Seconds(1);

@@ -209,18 +209,23 @@ namespace UnityEngine
             set { localPosition = parentT is null ? value : value - parentT.position; }
         }
 
-        public void SetParent(Transform parent)
+        public void SetParent(Transform parent) => SetParent(parent, true);
+
+        public void SetParent(Transform parent, bool worldPositionStays)
         {
             Vector3 world = position;
             bool was = gameObject.activeInHierarchy;
             parentT?.children.Remove(this);
             parentT = parent;
             parentT?.children.Add(this);
-            position = world;
+            if (worldPositionStays)
+                position = world;
             Engine.Changed(gameObject, was);
         }
 
         public void Translate(Vector3 translation) => localPosition += translation;
+
+        public Vector3 TransformPoint(Vector3 point) => position + point;
 
         public Transform FindChild(string name) => children.FirstOrDefault(child => child.gameObject.name == name);
 
