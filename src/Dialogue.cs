@@ -44,7 +44,7 @@ public class Dialogue : MonoBehaviour
 
         if(person != null)
         {
-            pointer.SetActive(1 == 1 && state);
+            pointer.SetActive(state);
             pointer.GetComponent<Animator>().Play("DialogueIcon", -1, 0f);
             // Places the pointer 16 units above the speaker's pivot; the animation restarts from
             // frame 0 on every new message.
