@@ -73,7 +73,7 @@ public class UIController : MonoBehaviour {
                     enteredLevel = false;
                     player.ReturnControl();
                     player.AddMask("LevelBoundary");
-                    HUDFade.gameObject.SetActive(false);
+                    HUDFade.SetActive(false);
                 }
             }
         }
@@ -81,7 +81,7 @@ public class UIController : MonoBehaviour {
         //Exiting level
         if (exitingLevel) {
             // Reactivated here because the entry fade deactivated it.
-            HUDFade.gameObject.SetActive(true);
+            HUDFade.SetActive(true);
 
             HUDFade.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, Screen.height);
 
@@ -103,8 +103,8 @@ public class UIController : MonoBehaviour {
                 // alpha. HasBackpack restores full alpha.
                 HUDBackpack.GetComponent<Image>().color = new Color(0.5f, 0.75f, 1.0f, 0.333333333333f);
                 foreach (Image im in guiitems.Values) {
-                    Color temp = im.GetComponent<Image>().color;
-                    im.GetComponent<Image>().color = new Color(temp.r, temp.g, temp.b, 0.333333333333f);
+                    Color temp = im.color;
+                    im.color = new Color(temp.r, temp.g, temp.b, 0.333333333333f);
                 }
             }
         } else {
@@ -120,8 +120,8 @@ public class UIController : MonoBehaviour {
     public void HasBackpack() {
         HUDBackpack.GetComponent<Image>().color = new Color(1.0f, 1.0f, 1.0f, 1f);
         foreach (Image im in guiitems.Values) {
-            Color temp = im.GetComponent<Image>().color;
-            im.GetComponent<Image>().color = new Color(temp.r, temp.g, temp.b, 1f);
+            Color temp = im.color;
+            im.color = new Color(temp.r, temp.g, temp.b, 1f);
         }
     }
 
@@ -133,8 +133,8 @@ public class UIController : MonoBehaviour {
         // time; a count of 2 gives +200.
         newItem.GetComponent<RectTransform>().anchoredPosition3D = HUDBackpack.GetComponent<RectTransform>().anchoredPosition3D + Vector3.right * 100 * player.collectedItems.Count;
 
-        newItem.GetComponent<Image>().sprite = item.GetComponent<SpriteRenderer>().sprite;
-        newItem.GetComponent<Image>().color = item.GetComponent<SpriteRenderer>().color;
+        newItem.sprite = item.GetComponent<SpriteRenderer>().sprite;
+        newItem.color = item.GetComponent<SpriteRenderer>().color;
         newItem.transform.localScale = Vector3.one;
 
         // Dictionary.Add throws if the same item is added twice.
