@@ -33,7 +33,7 @@ public class TutorialFlyIntoHouse : MonoBehaviour {
         if (active)
         {
             // Keeps running until state 0 of TutorialCutscene disables this object.
-            player.transform.Translate(Time.deltaTime * Vector3.Normalize(HousePos.transform.position - playerStartPos) * player.flySpeed);
+            player.transform.Translate(Time.deltaTime * Vector3.Normalize(HousePos.position - playerStartPos) * player.flySpeed);
         }
     }
 }
