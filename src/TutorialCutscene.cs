@@ -73,7 +73,7 @@ public class TutorialCutscene : MonoBehaviour
                 submitDown = true;
                 // canProceed is cleared here and set by PerformActions, so only one step coroutine
                 // runs at a time.
-                if (state < 24 && canProceed)
+                if (state < maxStates - 1 && canProceed)
                 {
                     ++state;
                     canProceed = false;
