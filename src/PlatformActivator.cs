@@ -75,13 +75,13 @@ public class PlatformActivator : DynamicObject {
     void Update() {
         if (alpha < targetAlpha) {
             // The step is deltaTime / 0.5 per frame, so going from 0.2 to 1 takes about 0.4 s.
-            alpha += Mathf.Clamp01(Time.deltaTime / (alphaTime));
+            alpha += Mathf.Clamp01(Time.deltaTime / alphaTime);
             if (alpha > targetAlpha)
                 alpha = targetAlpha;
         }
 
         if (alpha > targetAlpha) {
-            alpha -= Mathf.Clamp01(Time.deltaTime / (alphaTime));
+            alpha -= Mathf.Clamp01(Time.deltaTime / alphaTime);
             if (alpha < targetAlpha)
                 alpha = targetAlpha;
         }
