@@ -2,7 +2,7 @@ using Tiled2Unity;
 using UnityEngine;
 using Xunit;
 
-// Jobs 18 to 21: ambient life, decorations, the tiled map and the editor gizmos.
+// Ambient life, decorations, the tiled map and the editor gizmos.
 public class AmbientTests
 {
     static T With<T>(float x, float y) where T : Component

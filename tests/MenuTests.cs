@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 1 to 3: the start and main menu, the profile, loading and progression.
+// The start and main menu, the profile, loading and progression.
 public class MenuTests
 {
     static string Label(string name)

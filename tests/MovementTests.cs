@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 4 to 7: entering and leaving a level, running, jumping and landing, one-way platforms and
+// Entering and leaving a level, running, jumping and landing, one-way platforms and
 // the ghost form.
 public class MovementTests
 {

@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 15: the pause menu, and every sound script following the sound volume.
+// The pause menu, and every sound script following the sound volume.
 public class PauseMenuTests
 {
     static bool Shown(string name)

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 12 and 13: moving platforms and boxes (and job 21's waypoint gizmo).
+// Moving platforms and boxes (and the waypoint gizmo).
 public class PlatformTests
 {
     internal static MovingPlatformController Mover(float y, bool cyclic, bool stopInEnd, params Vector3[] waypoints)

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 8 to 11 and 14: the backpack, keys and locks, switches, switchable things, flies.
+// The backpack, keys and locks, switches, switchable things, flies.
 // The entry fade leaves the player at x=110; the action is set right of it.
 public class SwitchTests
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 16 and 17: speech and hints, the level-1 tutorial.
+// Speech and hints, the level-1 tutorial.
 public class TutorialTests
 {
     // GameObject.Find sees active objects only.
